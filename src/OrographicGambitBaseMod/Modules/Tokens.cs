@@ -8,7 +8,7 @@ namespace OrographicGambitBaseMod.Modules
         internal static void AddTokens()
         {
             // Token keys start with the developer prefix followed by "_OROGRAPHICGAMBITBASE_".
-            string prefix = OrographicGambitBaseModPlugin.developerPrefix + "_OROGRAPHICGAMBITBASE_";
+            string prefix = OrographicGambitBasePlugin.developerPrefix + "_OROGRAPHICGAMBITBASE_";
         }
     }
 }
