@@ -92,9 +92,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal static readonly List<MonoBehaviour> live = new List<MonoBehaviour>();
 
