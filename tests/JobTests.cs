@@ -235,7 +235,7 @@ public class JobTests
         Assert.NotSame(template, myst);
         Assert.Equal(("MystMat", Color.white), (myst.name, myst.GetColor("_EmColor")));
         Assert.Equal(default, template.GetColor("_EmColor"));
-        Assert.Same(template, Assets.CreateMaterial("NoSuchMat"));
+        Assert.NotSame(template, Assets.CreateMaterial("NoSuchMat"));
 
         GameObject model = new GameObject("Model");
         MeshRenderer[] meshes = { AddChild<MeshRenderer>(model), AddChild<MeshRenderer>(model) };
@@ -244,7 +244,7 @@ public class JobTests
         Assert.Equal(meshes, infos.Select(info => info.renderer));
         Assert.All(infos, info => Assert.Equal(("Bare", ShadowCastingMode.On), (info.defaultMaterial.name, info.defaultShadowCastingMode)));
         Assets.ConvertAllRenderersToHopooShader(model);
-        Assert.All(model.GetComponentsInChildren<Renderer>(), renderer => Assert.Equal("MystMat", renderer.material.name));
+        Assert.All(model.GetComponentsInChildren<Renderer>(), renderer => Assert.Equal(("Bare", Assets.hotpoo), (renderer.material.name, renderer.material.shader)));
 
         Assert.NotNull(Assets.LoadCrosshair("Standard"));
         Assert.Null(Assets.LoadCrosshair("NoSuch"));

@@ -58,9 +58,6 @@ namespace OrographicGambitBaseMod.Modules
                     if (meshRenderer.material)
                     {
                         meshRenderer.material.shader = hotpoo;
-                        // The shader set on the line above is replaced at once by the new
-                        // material, so every renderer ends up with the same MystMat copy.
-                        meshRenderer.material = CreateMaterial("MystMat", 5f);
                     }
                 }
             }
@@ -72,7 +69,6 @@ namespace OrographicGambitBaseMod.Modules
                     if (skinnedMeshRenderer.material)
                     {
                         skinnedMeshRenderer.material.shader = hotpoo;
-                        skinnedMeshRenderer.material = CreateMaterial("MystMat", 5f);
                     }
                 }
             }
@@ -151,9 +147,8 @@ namespace OrographicGambitBaseMod.Modules
             Material mat = Object.Instantiate<Material>(commandoMat);
             Material tempMat = mainAssetBundle.LoadAsset<Material>(materialName);
 
-            // When the bundle has no material of that name, the shared template itself is returned
-            // rather than a copy, so editing the result changes every such fallback.
-            if (!tempMat) return commandoMat;
+            // When the bundle has no material of that name, a plain copy of the template is returned.
+            if (!tempMat) return mat;
 
             mat.name = materialName;
             mat.SetColor("_Color", tempMat.GetColor("_Color"));
